@@ -27,6 +27,7 @@ using Itx2DevicePlugin.Itx.Native.Structs;
 using Itx2DevicePlugin.Options;
 using Itx2DevicePlugin.Options.ViewModels;
 using Itx2DevicePlugin.XRCalTransform;
+using Transform = Itx2DevicePlugin.XRCalTransform.Transform;
 
 namespace Itx2DevicePlugin.Itx {
     public class ItxDevice : BaseDevice {

@@ -1,6 +1,6 @@
 using System;
 using Itx2DevicePlugin.Itx.Native;
-using Colorware.Core.Enums;
+using Talrebex.Core.Enums;
 
 namespace Itx2DevicePlugin.Options
 {

@@ -167,7 +167,9 @@ namespace Itx2DevicePlugin.Itx.Native
             USER_CBR_DEBUG, // AT500 event when CBR wants to log or just debug some strange operation
             USER_CBR_STATION_BUTTON_PRESSED, // notify client of button press         
             USER_CBR_TIER_FINISHED, // notify client of end of tier with tier data         
-            USER_LASTCAL_TIME // last cal time
+            USER_LASTCAL_TIME, // last cal time
+            XDSEVENT_ERROR__DEVICE_INTERNAL_ERROR = 1000, // instrument error; its class comes as decimal text in pwszDesc
+            XDSEVENT_ERROR__DEVICE_INTERNAL_WARNING = 1100 // instrument warning
         }
 
         /// <summary>

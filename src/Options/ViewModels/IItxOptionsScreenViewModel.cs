@@ -1,6 +1,6 @@
 using System.Windows.Input;
-using Colorware.Core.Enums;
-using Colorware.Gui.Plugins.Devices;
+using Talrebex.Core.Enums;
+using Talrebex.Gui.Plugins.Devices;
 
 namespace Itx2DevicePlugin.Options.ViewModels
 {

@@ -1,4 +1,4 @@
-using Colorware.Core.Logging;
+using Talrebex.Core.Logging;
 
 namespace Itx2DevicePlugin.Itx.Native.Commands
 {

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Text;
 using System.Windows;
-using Colorware.Core.Globalization;
-using Colorware.Gui.Desktop.CustomMessageBox;
+using Talrebex.Core.Globalization;
+using Talrebex.Gui.Desktop.CustomMessageBox;
 
 namespace Itx2DevicePlugin.Itx.Native.Commands
 {

@@ -1,5 +1,5 @@
 using System;
-using Colorware.Core.Globalization;
+using Talrebex.Core.Globalization;
 
 namespace Itx2DevicePlugin.Itx.Native.Exceptions
 {

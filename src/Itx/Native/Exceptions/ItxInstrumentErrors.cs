@@ -1,4 +1,4 @@
-using Colorware.Core.Globalization;
+using Talrebex.Core.Globalization;
 
 namespace Itx2DevicePlugin.Itx.Native.Exceptions
 {

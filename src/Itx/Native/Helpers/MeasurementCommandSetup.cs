@@ -4,14 +4,11 @@ using System.Linq;
 using System.Security.Policy;
 using System.Windows;
 using System.Windows.Media.Animation;
-using Colorware.Core.Analytics.Densitometry;
-using Colorware.Core.Color;
-using Colorware.Core.Data.Models;
-using Colorware.Core.Data.Models.Colorimeters;
-using Colorware.Core.Data.Models.StripCompare;
-using Colorware.Core.Enums;
-using Colorware.Core.Globalization;
-using Colorware.Gui.Desktop.CustomMessageBox;
+using Talrebex.Core.Color;
+using Talrebex.Core.Data.Models;
+using Talrebex.Core.Enums;
+using Talrebex.Core.Globalization;
+using Talrebex.Gui.Desktop.CustomMessageBox;
 using Itx2DevicePlugin.Itx.Native.Commands;
 using Itx2DevicePlugin.Itx.Native.Structs;
 
@@ -178,8 +175,8 @@ namespace Itx2DevicePlugin.Itx.Native.Helpers
 			// Only DensityMethod.Basic maps to Status E; every other density method is sent as
 			// Status T.
 			m.RecognitionHeader.eDensityStatus = DensityMethod == DensityMethod.Basic
-				? ITXDeviceConstants.DensityStatus.eStatusE
-				: ITXDeviceConstants.DensityStatus.eStatusT;
+				? ITXDeviceConstants.DensityStatus.STATUS_E
+				: ITXDeviceConstants.DensityStatus.STATUS_T;
 
 			// Throws ArgumentOutOfRangeException for an alignment value outside the four handled
 			// cases, before any ink is written.
@@ -295,7 +292,7 @@ namespace Itx2DevicePlugin.Itx.Native.Helpers
 			};
 		}
 
-		private TInk generateInkFromProcess(Colorware.Core.Data.Models.IComparable patch)
+		private TInk generateInkFromProcess(Talrebex.Core.Data.Models.IComparable patch)
 		{
 			// A null or empty name throws here rather than falling through to the generic curve.
 			if (patch.Name == null) throw new NullReferenceException("Invalid patch name, name is null");
