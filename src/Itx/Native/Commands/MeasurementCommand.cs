@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using Colorware.Core.Logging;
+using Talrebex.Core.Logging;
 using Itx2DevicePlugin.Itx.Native.Structs;
 
 namespace Itx2DevicePlugin.Itx.Native.Commands
@@ -77,7 +77,16 @@ namespace Itx2DevicePlugin.Itx.Native.Commands
                 callback = new ITXNativeInterface.ListenerCallback(onListenerCallback);
             // The payload has to be built before base.Send transmits the command.
             encodeData();
-            base.Send();
+            // Patches and the lock patch arrive as USER events while the command runs.
+            var listener = ITXNativeInterface.RegisterListener(handle, ITXDeviceConstants.XdsEvent.XDSEVENT_USER, callback, 0, false);
+            try
+            {
+                base.Send();
+            }
+            finally
+            {
+                ITXNativeInterface.UnregisterListener(handle, listener);
+            }
         }
         
         /// <summary>
