@@ -116,12 +116,14 @@ namespace Talrebex.Models.ServiceModels
     {
         public Sample(Spectrum spectrum, CMYK density)
         {
+            Spectrum = spectrum;
             DensityC = density.C;
             DensityM = density.M;
             DensityY = density.Y;
             DensityK = density.K;
         }
 
+        public Spectrum Spectrum { get; private set; }
         public double DensityC { get; set; }
         public double DensityM { get; set; }
         public double DensityY { get; set; }

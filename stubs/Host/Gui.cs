@@ -213,24 +213,29 @@ namespace Talrebex.Gui.Plugins.Defaults.ViewModels
 namespace Talrebex.Gui.Desktop.CustomMessageBox
 {
     /// <summary>
-    /// The host's styled message box; this stand-in shows WPF's own.
+    /// The host's styled message box. It cannot be shown here: the stand-in writes the caption and
+    /// text to standard output and answers as pressing Enter would, with the given default result,
+    /// otherwise the first button (OK; Yes for Yes/No).
     /// </summary>
     public static class WpfMessageBox
     {
         public static MessageBoxResult Show(string message, string caption, MessageBoxImage image)
         {
-            return MessageBox.Show(message, caption, MessageBoxButton.OK, image);
+            return Show(message, caption, MessageBoxButton.OK, image);
         }
 
         public static MessageBoxResult Show(string message, string caption, MessageBoxButton button, MessageBoxImage image)
         {
-            return MessageBox.Show(message, caption, button, image);
+            return Show(message, caption, button, image, MessageBoxResult.None);
         }
 
         public static MessageBoxResult Show(string message, string caption, MessageBoxButton button, MessageBoxImage image,
             MessageBoxResult defaultResult)
         {
-            return MessageBox.Show(message, caption, button, image, defaultResult);
+            Console.WriteLine("[{0}] {1}", caption, message);
+            if (defaultResult != MessageBoxResult.None)
+                return defaultResult;
+            return button == MessageBoxButton.YesNo || button == MessageBoxButton.YesNoCancel ? MessageBoxResult.Yes : MessageBoxResult.OK;
         }
     }
 }

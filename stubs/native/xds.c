@@ -15,7 +15,7 @@
 #define MAX_LISTENERS 8
 
 enum { XDSEVENT_ERROR = 1, XDSEVENT_USER = 4 };
-enum { USER_CBR_PATCH = 1111, DEVICE_INTERNAL_ERROR = 1000 };
+enum { USER_CBR_PATCH = 1111, USER_CBR_STATION_BUTTON_PRESSED = 1118, DEVICE_INTERNAL_ERROR = 1000 };
 enum { PATCH_SOLID, PATCH_TINT, PATCH_OVERPRINT, PATCH_GRAYSOLID, PATCH_OVERPRINTTINT, PATCH_PAPER };
 enum { ERROR_ADD_LISTENER = 1, ERROR_CONNECT_FAILED = 3, ERROR_CONNECTION_DISCONNECTED = 14,
        ERROR_ADDIN_GENERIC = 1001, ERROR_COMMAND_NOT_SUPPORTED_BY_DEVICE = 1003, ERROR_CBR_BADCOMMANDFORMAT = 1005 };
@@ -150,6 +150,14 @@ static void raiseEvent(Connection *c, int type, XdsEvent event) {
     for (int i = 0; i < MAX_LISTENERS; i++)
         if (c->listeners[i].callback && c->listeners[i].type == type)
             c->listeners[i].callback(event, c->listeners[i].data);
+}
+
+/* The instrument's station button; the stand-in's own export, not the vendor's: a user pressing it
+ * notifies the USER listeners of each connected connection. */
+void PressStationButton(void) {
+    for (int i = 0; i < MAX_CONNECTIONS; i++)
+        if (connections[i].connected)
+            raiseEvent(&connections[i], XDSEVENT_USER, (XdsEvent){ USER_CBR_STATION_BUTTON_PRESSED, 0, NULL, NULL, 0 });
 }
 
 /* Density of a wavelength band: -log10 of its mean reflectance. */
