@@ -1,8 +1,10 @@
 // The one short example: does the host's part (see README). It starts the plug-in in a container,
-// sets the device address through the options screen, then connects and measures a job strip.
+// sets the device address through the options screen, then connects and measures a job strip,
+// from the plug-in and from the instrument stand-in's station button.
 using System;
-using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
+using System.Threading;
 using Castle.Core.Logging;
 using Castle.Facilities.TypedFactory;
 using Castle.MicroKernel.Registration;
@@ -17,6 +19,10 @@ using Talrebex.Gui.Plugins.Devices;
 
 internal static class Program
 {
+    // The instrument stand-in's own export (stubs/native/xds.c): a user pressing the station button.
+    [DllImport("Xds")]
+    private static extern void PressStationButton();
+
     private static JobStripPatch patch(PatchTypes type, string name, int slot, double reflectance, double percentage = 100)
     {
         var spectrum = reflectance < 0 ? null : new Spectrum(Enumerable.Repeat(reflectance, 31).ToArray(), 400, 700);
@@ -38,20 +44,19 @@ internal static class Program
         options.OkCommand.Execute(null);
         Console.WriteLine("Status: " + device.Status);
 
-        try
+        device.Connect();
+        if (!device.IsConnected)
         {
-            device.Connect();
-        }
-        catch (Exception ex) when (ex is TypeLoadException || ex is FileNotFoundException)
-        {
-            Console.WriteLine("Stopped at Connect: it can show WPF message boxes, and WPF does not run here (" + ex.Message + ")");
+            Console.WriteLine("Not connected to " + options.DeviceAddress);
             return 1;
         }
 
+        var received = new ManualResetEventSlim();
         device.MeasurementReceived += (sender, samples) =>
         {
             foreach (var sample in samples)
                 Console.WriteLine("C {0:F2}  M {1:F2}  Y {2:F2}  K {3:F2}", sample.DensityC, sample.DensityM, sample.DensityY, sample.DensityK);
+            received.Set();
         };
         device.SendCommand("JobStripPatches", new[]
         {
@@ -63,7 +68,14 @@ internal static class Program
             patch(PatchTypes.DotGain, "Cyan 50", 0, -1, 50)
         });
         device.TriggerMeasurement().Wait();
+
+        received.Reset();
+        Console.WriteLine("Pressing the station button");
+        PressStationButton();
+        var measured = received.Wait(TimeSpan.FromSeconds(10));
+        if (!measured)
+            Console.WriteLine("No measurement came");
         device.Disconnect();
-        return 0;
+        return measured ? 0 : 1;
     }
 }
