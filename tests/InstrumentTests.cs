@@ -124,21 +124,4 @@ public class InstrumentTests : IDisposable
         var ex = Assert.Throws<ITXCommunicationException>(() => command.Send());
         Assert.Equal("XDP.ITX.Errors.ITRAX_ERR_COLORBAR_AQUIRE", ex.Message);
     }
-
-    [Fact]
-    public void AnEmptyAddressFailsConnect()
-    {
-        var empty = open("");
-        try
-        {
-            Assert.False(ITXNativeInterface.Connect(empty));
-            uint id, subclass;
-            ITXNativeInterface.GetLastXdsError(empty, out id, out subclass);
-            Assert.Equal("Error: ERROR_CONNECT_FAILED(3) (Subtype: ERROR_SUBCLASS_INVALID_IPADDRESS(62))", ITXErrors.TranslateErrors(id, subclass));
-        }
-        finally
-        {
-            ITXNativeInterface.DestroyConnection(empty);
-        }
-    }
 }

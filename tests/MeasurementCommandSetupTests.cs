@@ -95,4 +95,14 @@ public class MeasurementCommandSetupTests
         var setup = new MeasurementCommandSetup(Process()) { ColorbarAlignment = (ColorbarAlignment) 99 };
         Assert.Throws<ArgumentOutOfRangeException>(() => setup.Setup(new RecognitionScanCommand(0)));
     }
+
+    [Fact]
+    public void ASolidWithoutASpectrumGetsTheProcessCurveOfItsFirstLetterElseTheGenericCurve()
+    {
+        var command = new RecognitionScanCommand(0);
+        new MeasurementCommandSetup(new[] { Patch(PatchTypes.Solid, "magenta", 1), Patch(PatchTypes.Solid, "Orange", 4) }).Setup(command);
+
+        Assert.Equal(12.67, command.RecognitionHeader.Inks[1].pdRefls[0]);
+        Assert.Equal(25.50, command.RecognitionHeader.Inks[4].pdRefls[0]);
+    }
 }
