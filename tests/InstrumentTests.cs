@@ -16,12 +16,12 @@ using static JobStrips;
 /// </summary>
 public class InstrumentTests : IDisposable
 {
-    private readonly long handle = open("localhost");
+    private readonly long handle = open();
 
-    private static long open(string address)
+    private static long open()
     {
         int errorCode;
-        var handle = ITXNativeInterface.CreateEthernetConnectionEx(address, ITXDeviceConstants.DEFAULT_CONNECTION_PORT,
+        var handle = ITXNativeInterface.CreateEthernetConnectionEx("localhost", ITXDeviceConstants.DEFAULT_CONNECTION_PORT,
             ITXDeviceConstants.EProtocol.BCP, ITXDeviceConstants.ADDIN_NAME, out errorCode);
         Assert.True(ITXNativeInterface.ReturnCodeOK(errorCode));
         return handle;

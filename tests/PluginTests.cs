@@ -135,7 +135,6 @@ public class PluginTests : IDisposable
     [Fact]
     public void UncalibratedSticksOnlyWhenCalibrationIsDue()
     {
-        var settings = container.Resolve<IItxSettingsRepository>();
         settings.SetLastCalibrationTime(DateTime.Now.AddHours(-1));
         device.IsCalibrated = false;
         Assert.True(device.IsCalibrated);
