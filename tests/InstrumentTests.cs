@@ -86,10 +86,14 @@ public class InstrumentTests : IDisposable
     }
 
     [Fact]
-    public void AFlippedStripIsScannedInReverse()
+    public void AFlippedStripIsScannedInReverseOnEachSendAndKeepsItsOwnOrder()
     {
-        var patches = scan(true).MeasuredPatches;
-        Assert.Equal(new[] { 6.0, 55, 50, 30, 20, 90 }, patches.Select(p => Math.Round(p.dM0Refls[0], 6)).ToArray());
+        var command = scan(true);
+        command.Send();
+
+        var reversed = new[] { 6.0, 55, 50, 30, 20, 90 };
+        Assert.Equal(reversed.Concat(reversed), command.MeasuredPatches.Select(p => Math.Round(p.dM0Refls[0], 6)));
+        Assert.Equal(ITXDeviceConstants.PatchType.PATCH_PAPER, command.Patches[0].eType);
     }
 
     [Fact]

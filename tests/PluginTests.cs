@@ -167,7 +167,9 @@ public class PluginTests : IDisposable
     [Fact]
     public void ConnectNeedsAnAddressAndWithoutAStoredCalibrationLeavesTheDeviceUncalibratedAndDisconnectEndsIt()
     {
-        device.Connect();
+        // More failed attempts than the library holds connections: each has to release its own.
+        for (var i = 0; i < 20; i++)
+            device.Connect();
         Assert.False(device.IsConnected);
 
         connected(calibrationDue: true);

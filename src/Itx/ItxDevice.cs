@@ -117,6 +117,8 @@ namespace Itx2DevicePlugin.Itx {
                 uint code, errclass;
                 ITXNativeInterface.GetLastXdsError(handle, out code, out errclass);
                 logger.Warn("Could not connect to device: " + Native.Exceptions.ITXErrors.TranslateErrors(code, errclass));
+                ITXNativeInterface.DestroyConnection(handle);
+                handle = 0;
                 IsConnected = false;
 
                 return;
@@ -124,6 +126,9 @@ namespace Itx2DevicePlugin.Itx {
 
             logger.Info("Connection established checking device validity");
             if (!validateAndSetupInstrument()) {
+                ITXNativeInterface.Disconnect(handle);
+                ITXNativeInterface.DestroyConnection(handle);
+                handle = 0;
                 IsConnected = false;
             } else {
                 logger.Info("Itx ready for use");

@@ -16,7 +16,7 @@ namespace Itx2DevicePlugin.Itx.Native.Commands
     {
         private const int RecvBufferLength = 4096;
 
-        private readonly List<byte> data = new List<byte>();
+        protected readonly List<byte> data = new List<byte>();
 
         /// <summary>
         /// The handle to the instrument

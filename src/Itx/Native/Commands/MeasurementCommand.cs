@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.InteropServices;
 using Talrebex.Core.Logging;
 using Itx2DevicePlugin.Itx.Native.Structs;
@@ -75,7 +76,8 @@ namespace Itx2DevicePlugin.Itx.Native.Commands
             // the native side may call it, and a repeated Send reuses it.
             if(callback == null) 
                 callback = new ITXNativeInterface.ListenerCallback(onListenerCallback);
-            // The payload has to be built before base.Send transmits the command.
+            // The payload has to be built afresh before base.Send transmits the command.
+            data.Clear();
             encodeData();
             // Patches and the lock patch arrive as USER events while the command runs.
             var listener = ITXNativeInterface.RegisterListener(handle, ITXDeviceConstants.XdsEvent.XDSEVENT_USER, callback, 0, false);
@@ -172,13 +174,11 @@ namespace Itx2DevicePlugin.Itx.Native.Commands
             ColorbarHeader.uiNumPatches = (uint) Patches.Count;
             addDataObject(RecognitionHeader);
             addDataObject(ColorbarHeader);
-            // Reverse works in place on the caller's list, so each call of encodeData with
-            // FlipColorStrip set flips the order again.
-            if (FlipColorStrip)
-                Patches.Reverse();
-            // Patch records follow the two headers in list order. The instrument reads them in
+            // A flipped strip is sent in reverse without reordering the caller's list.
+            var patches = FlipColorStrip ? Enumerable.Reverse(Patches) : Patches;
+            // Patch records follow the two headers in that order. The instrument reads them in
             // that layout.
-            foreach (TPatchSerialized p in Patches)
+            foreach (TPatchSerialized p in patches)
             {
                 addDataObject(p);
             }
