@@ -96,10 +96,10 @@ namespace Itx2DevicePlugin.Itx {
 
             int errorCode;
             var address = itxSettingsRepository.GetDeviceAddress();
-            logger.Info(string.Format("Trying to connect to ITX (address: {0}, port: {1}, addinname: {2})", address, 4900u, "ATSIIInst"));
+            logger.Info(string.Format("Trying to connect to ITX (address: {0}, port: {1}, addinname: {2})", address, ITXDeviceConstants.DEFAULT_CONNECTION_PORT, "ATSIIInst"));
             handle = ITXNativeInterface.CreateEthernetConnectionEx(
                 address,
-                4900u, //when changing the port, don't forget to update the hsa
+                ITXDeviceConstants.DEFAULT_CONNECTION_PORT, //when changing the port, don't forget to update the hsa
                 ITXDeviceConstants.EProtocol.BCP,
                 "ATSIIInst",
                 out errorCode);

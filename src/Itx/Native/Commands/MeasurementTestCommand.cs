@@ -90,7 +90,7 @@ namespace Itx2DevicePlugin.Itx.Native.Commands
             ColorbarHeader.uiNumPatches = 1;
             // 65535 is the largest 16-bit unsigned value; it stays outside any real index while
             // uiNumPatches is 1.
-            ColorbarHeader.uiLockPatchIndex = 65535;
+            ColorbarHeader.uiLockPatchIndex = ushort.MaxValue;
             // A position of -1 pairs with the out-of-range lock index above.
             ColorbarHeader.dLockPatchXPos = -1;
             ColorbarHeader.dLockPatchYPos = -1;

@@ -382,7 +382,7 @@ namespace Itx2DevicePlugin.Itx.Native.Helpers
 			{
 				// 65535 is the largest 16-bit value and serves as the lock index when no lock
 				// patch is used.
-				m.ColorbarHeader.uiLockPatchIndex = 65535;
+				m.ColorbarHeader.uiLockPatchIndex = ushort.MaxValue;
 				m.ColorbarHeader.dLockPatchXPos = -1.0d;
 				m.ColorbarHeader.dLockPatchYPos = -1.0d;
 			}

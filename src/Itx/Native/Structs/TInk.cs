@@ -13,7 +13,7 @@ namespace Itx2DevicePlugin.Itx.Native.Structs
         /// <summary>
         /// The array must hold exactly 31 values, NUM_WAVELENGTHS, when marshalled.
         /// </summary>
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 31)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = ITXDeviceConstants.NUM_WAVELENGTHS)]
         public double[] pdRefls;
     }
 }
