@@ -70,14 +70,14 @@ namespace Itx2DevicePlugin.Itx.Native.Commands
             {
                 // The error count is a 16-bit little-endian value. For example, the bytes 02 00
                 // give 2.
-                int numberOfBootErrors = (((ushort) recvBuffer[1]) << 8) | ((ushort) recvBuffer[0]);
+                int numberOfBootErrors = (recvBuffer[1] << 8) | recvBuffer[0];
 
                 if (numberOfBootErrors > 0)
                 {
                     HasBootErrors = true;
                     // Only the first error code is decoded, from bytes 2-3, little-endian. For
                     // example, 05 10 gives 0x1005. Any further errors in the reply are not read.
-                    int bootError = (((ushort) recvBuffer[3]) << 8) | recvBuffer[2];
+                    int bootError = (recvBuffer[3] << 8) | recvBuffer[2];
 
                     switch ((ITXDeviceConstants.BootError) bootError)
                     {

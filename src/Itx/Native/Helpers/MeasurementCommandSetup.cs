@@ -237,9 +237,7 @@ namespace Itx2DevicePlugin.Itx.Native.Helpers
 
 			// Dictionary values are returned live; the order follows the dictionary and is not
 			// guaranteed to match strip order.
-			var uniqueSolids = slotDictionary.Values;
-
-			return uniqueSolids;
+			return slotDictionary.Values;
 		}
 
 		private TInk generateInk(IJobStripPatch jsp)
@@ -253,7 +251,7 @@ namespace Itx2DevicePlugin.Itx.Native.Helpers
 			// Only samples from 400 to 700 nm are kept, and fractional reflectance is scaled to
 			// percent, e.g. 0.4123 becomes 41.23. The array length depends on the spectrum's
 			// sampling interval.
-			var ink = new TInk
+			return new TInk
 			{
 				bEnabled = true,
 
@@ -261,8 +259,6 @@ namespace Itx2DevicePlugin.Itx.Native.Helpers
 							  .Where(sample => sample.WaveLength >= 400 && sample.WaveLength <= 700)
 							  .Select(sample => sample.Value * 100).ToArray()
 			};
-
-			return ink;
 		}
 
 		/// <summary>
@@ -369,11 +365,10 @@ namespace Itx2DevicePlugin.Itx.Native.Helpers
 		private void setupColorbarHeader(MeasurementCommand m)
 		{
 			// A null LockPatch means the bar is measured unlocked.
-			var lockPatchValues = LockPatch;
-			if (lockPatchValues != null)
+			if (LockPatch != null)
 			{
-				m.ColorbarHeader.uiLockPatchIndex = lockPatchValues.uiLockPatchIndex;
-				m.ColorbarHeader.dLockPatchXPos = lockPatchValues.dLockPatchXPos;
+				m.ColorbarHeader.uiLockPatchIndex = LockPatch.uiLockPatchIndex;
+				m.ColorbarHeader.dLockPatchXPos = LockPatch.dLockPatchXPos;
 				// The Y position of the lock patch is always -1 here, even when a lock patch is
 				// given.
 				m.ColorbarHeader.dLockPatchYPos = -1.0d;
